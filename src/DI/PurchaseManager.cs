@@ -1,0 +1,80 @@
+namespace DI
+{
+    using System.Collections.Generic;
+    using UnityEngine;
+    using UnityEngine.UI;
+    using KR;
+    using KR.Pattern.Observer;
+    using DG.Tweening;
+    using DG.Tweening.Core;
+    using DG.Tweening.Plugins.Options;
+    using Sirenix.OdinInspector;
+    public class PurchaseItem : MonoBehaviour
+    {
+        public Text description;
+        public Image render;
+        public int prize;
+        /// <summary>
+        /// Empty handler; completing a purchase has no effect here.
+        /// </summary>
+        public void PurchaseComplete()
+        {
+
+        }
+        public void CreateItem(PurchaseManager.PurchaseData data)
+        {
+            render.sprite = data.render;
+            description.text = data.description;
+            prize = data.prize;
+        }
+    }
+    public class PurchaseManager : MonoBehaviour
+    {
+        public class PurchaseData
+        {
+            public string description;
+            public Sprite render;
+            public int prize;
+        }
+        [FoldoutGroup("References")]
+        public GameObject root;
+        [FoldoutGroup("References")]
+        public PurchaseItem purchaseItem;
+        [FoldoutGroup("References")]
+        public RectTransform purchaseHolder;
+        [FoldoutGroup("Datas")][SerializeField]
+        private List<PurchaseData> purchaseDatas;
+        /// <summary>
+        /// One shop entry is made per data row, in list order.
+        /// </summary>
+        void CreatePurchaseItem()
+        {
+            for (int i = 0; i < purchaseDatas.Count; i++)
+            {
+                var newPi = Instantiate(purchaseItem, purchaseHolder);
+                newPi.CreateItem(purchaseDatas[i]);
+            }
+        }
+        void Start()
+        {
+            CreatePurchaseItem();
+        }
+        public void Open()
+        {
+            root.SetActive(true);
+        }
+        /// <summary>
+        /// Shrinks the panel over 0.35 s and hides root after the same delay so the tween can
+        /// finish first.
+        /// </summary>
+        public void Close()
+        {
+            // Scale is never set back here, so Open shows the panel at scale 0 after a Close.
+            transform.DOScale(0, .35f);
+            Delegate.Schedule(this, 0.35f, () =>
+            {
+                root.SetActive(false);
+            });
+        }
+    }
+}
