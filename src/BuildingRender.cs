@@ -76,9 +76,9 @@ public class BuildingRender : MonoBehaviour
     void Fetch()
     {
         DestroyComponents();
-        if (opaque)
+        if (this.opaque)
         {
-            DestroyImmediate(opaque.gameObject);
+            DestroyImmediate(this.opaque.gameObject);
         }
         if (transparent)
         {

@@ -30,6 +30,7 @@ namespace DI
     }
     public class PurchaseManager : MonoBehaviour
     {
+        [System.Serializable]
         public class PurchaseData
         {
             public string description;
@@ -62,6 +63,7 @@ namespace DI
         public void Open()
         {
             root.SetActive(true);
+            transform.localScale = Vector3.one;
         }
         /// <summary>
         /// Shrinks the panel over 0.35 s and hides root after the same delay so the tween can
@@ -69,7 +71,6 @@ namespace DI
         /// </summary>
         public void Close()
         {
-            // Scale is never set back here, so Open shows the panel at scale 0 after a Close.
             transform.DOScale(0, .35f);
             Delegate.Schedule(this, 0.35f, () =>
             {
