@@ -189,11 +189,17 @@ namespace UnityEngine
                 Copy(value, instance, copies);
                 return instance;
             }
-            var items = list.Cast<object>().Select(item => Copy(item, copies)).ToList();
-            var result = value is System.Array ? System.Array.CreateInstance(Element(value.GetType()), items.Count) : (IList)System.Activator.CreateInstance(value.GetType());
-            for (int i = 0; i < items.Count; i++)
+            var items = list.Cast<object>().Select(item => Copy(item, copies)).ToArray();
+            if (value is System.Array)
             {
-                if (result.IsFixedSize) result[i] = items[i]; else result.Add(items[i]);
+                var array = System.Array.CreateInstance(Element(value.GetType()), items.Length);
+                System.Array.Copy(items, array, items.Length);
+                return array;
+            }
+            var result = (IList)System.Activator.CreateInstance(value.GetType());
+            foreach (var item in items)
+            {
+                result.Add(item);
             }
             return result;
         }
