@@ -481,7 +481,11 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
     /// <summary>A box: its object's position and localScale.</summary>
-    public class Collider : Component { }
+    public class Collider : Component
+    {
+        internal Vector3 min { get { return transform.position - transform.localScale * .5f; } }
+        internal Vector3 max { get { return transform.position + transform.localScale * .5f; } }
+    }
     public class MeshCollider : Collider { }
     public class Rigidbody : Component
     {
@@ -511,11 +515,8 @@ namespace UnityEngine
         {
             return Colliders(layerMask).Where(c =>
             {
-                var center = c.transform.position;
-                var half = c.transform.localScale * .5f;
-                var nearest = new Vector3(System.Math.Clamp(position.x, center.x - half.x, center.x + half.x),
-                    System.Math.Clamp(position.y, center.y - half.y, center.y + half.y),
-                    System.Math.Clamp(position.z, center.z - half.z, center.z + half.z));
+                var nearest = new Vector3(System.Math.Clamp(position.x, c.min.x, c.max.x),
+                    System.Math.Clamp(position.y, c.min.y, c.max.y), System.Math.Clamp(position.z, c.min.z, c.max.z));
                 return Vector3.Distance(position, nearest) <= radius;
             }).ToArray();
         }
@@ -525,13 +526,11 @@ namespace UnityEngine
             hitInfo = new RaycastHit();
             foreach (var c in Colliders(layerMask))
             {
-                var min = c.transform.position - c.transform.localScale * .5f;
-                var max = c.transform.position + c.transform.localScale * .5f;
                 float near = 0, far = maxDistance;
                 for (int axis = 0; axis < 3; axis++)
                 {
-                    var t1 = (min[axis] - ray.origin[axis]) / ray.direction[axis];
-                    var t2 = (max[axis] - ray.origin[axis]) / ray.direction[axis];
+                    var t1 = (c.min[axis] - ray.origin[axis]) / ray.direction[axis];
+                    var t2 = (c.max[axis] - ray.origin[axis]) / ray.direction[axis];
                     near = System.Math.Max(near, System.Math.Min(t1, t2));
                     far = System.Math.Min(far, System.Math.Max(t1, t2));
                 }
