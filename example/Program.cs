@@ -28,8 +28,8 @@ namespace Example
             foreach (var npc in scene.npcs)
             {
                 var arrow = (NavigatorInstance)Engine.Get(npc.GetComponent<Navigator>(), "navigatorInstance");
-                System.Console.WriteLine("  rival {0}: {1}, arrow {2}, arrow text {3}", npc.gameObject.name, npc ? "crowd " + npc.members.Count : "beaten",
-                    arrow.render.gameObject.activeSelf ? "shown at " + arrow.transform.position : "hidden", arrow.membersText.text);
+                System.Console.WriteLine("  rival {0}: {1}, arrow {2}", npc.gameObject.name, npc ? "crowd " + npc.members.Count : "beaten",
+                    !arrow ? "removed" : (arrow.render.gameObject.activeSelf ? "shown at " + arrow.transform.position : "hidden") + ", arrow text " + arrow.membersText.text);
             }
             System.Console.WriteLine("  strangers on their own: {0}", Object.FindObjectsOfType<Stranger>().Count(s => s.teamManager == null));
             foreach (var row in Object.FindObjectsOfType<ScoreItem>().OrderBy(row => row.rank.text))

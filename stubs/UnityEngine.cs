@@ -240,6 +240,10 @@ namespace UnityEngine
         public static void DestroyImmediate(Object obj)
         {
             var go = obj as GameObject;
+            foreach (var component in obj is Component ? new[] { obj } : go.components.ToArray())
+            {
+                Engine.Call(component, "OnDestroy");
+            }
             obj.destroyed = true;
             if (obj is Component)
             {

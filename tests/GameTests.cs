@@ -124,9 +124,14 @@ namespace Tests
             var position = arrow.transform.position;
             Assert.InRange(position.x, 0, Screen.width);
             Assert.InRange(position.y, 0, Screen.height);
+            red.transform.position = new Vector3(-30, 0, 0);
+            Engine.Step(1);
+            Assert.InRange(arrow.transform.position.x, Screen.width * .45f, Screen.width * .55f);
             red.transform.position = new Vector3(3, 0, 3);
             Engine.Step(1);
             Assert.False(arrow.render.gameObject.activeSelf);
+            Object.Destroy(red.gameObject);
+            Assert.True(arrow == null);
         }
 
         [Fact]

@@ -33,6 +33,13 @@ namespace CrowdCity
         {
             CreateNatigator();
         }
+        void OnDestroy()
+        {
+            if (navigatorInstance != null)
+            {
+                Destroy(navigatorInstance.gameObject);
+            }
+        }
 
         void Update()
         {
@@ -51,14 +58,14 @@ namespace CrowdCity
             {
                 return;
             }
-            // Direction from player to target, mirrored on x and scaled to length 2 before being
-            // used as viewport coordinates.
+            // Direction from player to target, mirrored on x and scaled to length 2, then used as
+            // an offset from the viewport centre.
             var dir = transform.position - Player.instance.transform.position;
             dir.x *= -1;
             dir = dir.normalized;
             dir *= magnitude;
             // Maps world z to viewport x and mirrored world x to viewport y.
-            screenPos = new Vector3(dir.z, dir.x, 0);
+            screenPos = new Vector3(.5f + dir.z, .5f + dir.x, 0);
             this.rawViewport = screenPos;
             // Clamped so the arrow stays inside the screen; y keeps 0.2 at the bottom, leaving a
             // band below it free.

@@ -174,9 +174,9 @@ namespace CrowdCity
                 case State.Idle:
                     break;
                 case State.Moving:
-                    // Velocity is reset every frame while moving, so speed always equals moveSpeed
-                    // in the facing direction.
-                    Body.velocity = transform.forward * moveSpeed;
+                    // Horizontal velocity is reset every frame while moving, so speed always equals
+                    // moveSpeed in the facing direction; the vertical velocity is kept for gravity.
+                    Body.velocity = Vec3.@set(transform.forward * moveSpeed, float.NaN, Body.velocity.y, float.NaN);
                     break;
             }
         }

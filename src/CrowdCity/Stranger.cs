@@ -92,6 +92,12 @@ namespace CrowdCity
         protected override void Start()
         {
             base.Start();
+            // base.Start sets moveSpeed, so a stranger that joined a team before its Start gets the
+            // join speed again.
+            if (teamManager != null)
+            {
+                navMeshAgent.speed = joinTeamMoveSpeed;
+            }
             // Runs the setter once at start so an unteamed stranger gets painted white.
             teamManager = (teamManager != null) ? teamManager : null;
         }
