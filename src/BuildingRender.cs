@@ -109,9 +109,9 @@ public class BuildingRender : MonoBehaviour
         }
         // Only the first MeshRenderer found in the transparent copy is retinted; every one of its
         // material slots gets transparentMaterial.
-        var transparentMeshs = this.transparent.GetComponentInChildren<MeshRenderer>().sharedMaterials;
-        var transparentMaterials = new Material[transparentMeshs.Length];
-        for (int i = 0; i < transparentMeshs.Length; i++)
+        var sharedMaterials = this.transparent.GetComponentInChildren<MeshRenderer>().sharedMaterials;
+        var transparentMaterials = new Material[sharedMaterials.Length];
+        for (int i = 0; i < sharedMaterials.Length; i++)
         {
             transparentMaterials[i] = transparentMaterial;
         }
@@ -119,8 +119,8 @@ public class BuildingRender : MonoBehaviour
     }
     void DestroyComponents()
     {
-        var cpt = gameObject.GetComponents(typeof(Component));
-        foreach (var c in cpt)
+        var components = gameObject.GetComponents(typeof(Component));
+        foreach (var c in components)
         {
             var comp = (Component)c;
             // Keeps only this script and the Transform; renderers and colliders on the root would

@@ -28,11 +28,11 @@ public class CharacterManager : Singleton<CharacterManager>
         CreateCharacterSelection();
     }
     /// <summary>
-    /// Despite the name, this tries the Unity rewarded video first and falls back to AdMob.
+    /// Tries the Unity rewarded video first and falls back to AdMob.
     /// </summary>
     public static void ShowAds()
     {
-        ShowAdmob();
+        ShowAvailableAd();
     }
     static void ShowUnityAds()
     {
@@ -43,7 +43,7 @@ public class CharacterManager : Singleton<CharacterManager>
         };
         Advertisement.Show("rewardedVideo", options);
     }
-    static void ShowAdmob()
+    static void ShowAvailableAd()
     {
         if (Advertisement.IsReady("rewardedVideo"))
         {

@@ -34,7 +34,7 @@ public class CharacterSelection : MonoBehaviour
         if (IsSelect) return;
         // The character unlocks as soon as an ad starts showing, not when it finishes; if no ad is
         // available nothing changes.
-        if(ShowAdmob())
+        if(ShowAvailableAd())
         {
             Serializable<CharacterManager.Data>.instance.currentCharacter = characterId;
             CharacterManager.instance.RefreshCharacterSelections();
@@ -53,7 +53,7 @@ public class CharacterSelection : MonoBehaviour
         };
         Advertisement.Show("rewardedVideo", options);
     }
-    bool ShowAdmob()
+    bool ShowAvailableAd()
     {
         if (Advertisement.IsReady("rewardedVideo"))
         {

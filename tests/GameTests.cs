@@ -302,18 +302,18 @@ namespace Tests
         {
             var stranger = scene.Stranger(new Vector3(60, 0, 0));
             Engine.Step(1);
-            var target = (Vector3)Engine.Get(stranger, "destintaion");
+            var target = (Vector3)Engine.Get(stranger, "destination");
             Assert.True(target != Vector3.zero && target.y == 0);
             stranger.navMeshAgent.Warp(target);
             Engine.Step(1);
-            Assert.True((Vector3)Engine.Get(stranger, "destintaion") == Vector3.zero);
+            Assert.True((Vector3)Engine.Get(stranger, "destination") == Vector3.zero);
             Engine.Step(1);
-            target = (Vector3)Engine.Get(stranger, "destintaion");
+            target = (Vector3)Engine.Get(stranger, "destination");
             stranger.navMeshAgent.speed = 0;
             Engine.Step(240);
-            Assert.True((Vector3)Engine.Get(stranger, "destintaion") == target);
+            Assert.True((Vector3)Engine.Get(stranger, "destination") == target);
             Engine.Step(20);
-            Assert.True((Vector3)Engine.Get(stranger, "destintaion") != target);
+            Assert.True((Vector3)Engine.Get(stranger, "destination") != target);
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace CrowdCity
         [SerializeField, ReadOnly]
         Vector2 rawViewport;
         const float magnitude = 2;
-        void CreateNatigator()
+        void CreateNavigator()
         {
             navigatorInstance = Instantiate(navigator, UI.instance.transform);
             navigatorInstance.transform.SetSiblingIndex(0);
@@ -31,7 +31,7 @@ namespace CrowdCity
         }
         void Start()
         {
-            CreateNatigator();
+            CreateNavigator();
         }
         void OnDestroy()
         {

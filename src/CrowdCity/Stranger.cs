@@ -24,7 +24,7 @@ namespace CrowdCity
         public float rotateSpeed = 120;
 
         [SerializeField, KR.ReadOnly]
-        protected Vector3 destintaion;
+        protected Vector3 destination;
 
         NavMeshAgent _navMeshAgent;
         Rigidbody _Body;
@@ -48,22 +48,22 @@ namespace CrowdCity
         {
             // A zero destination means no target, so a target exactly at the world origin would be
             // treated as unset.
-            if (destintaion == Vector3.zero)
+            if (destination == Vector3.zero)
             {
                 lastMovedTime = Time.realtimeSinceStartup;
                 Vector3 forward = new Vector3(Random.Range(minRadius, maxRadius), Random.Range(minRadius, maxRadius), Random.Range(minRadius, maxRadius));
-                destintaion = AI.RandomNavmeshLocation(navMeshAgent, forward, moveRadius);
-                navMeshAgent.SetDestination(destintaion);
+                destination = AI.RandomNavmeshLocation(navMeshAgent, forward, moveRadius);
+                navMeshAgent.SetDestination(destination);
             }
             var dir = (navMeshAgent.nextPosition - transform.position).normalized;
             // Within 1 unit counts as arrived.
-            if (Vector3.Distance(transform.position, destintaion) < 1)
+            if (Vector3.Distance(transform.position, destination) < 1)
             {
-                destintaion = Vector3.zero;
+                destination = Vector3.zero;
             }
             if (Time.realtimeSinceStartup > lastMovedTime + timeOut)//timeout
             {
-                destintaion = Vector3.zero;
+                destination = Vector3.zero;
             }
         }
     }
@@ -134,7 +134,7 @@ namespace CrowdCity
         }
         void ApplyPhysics(Collider col)
         {
-            var jobber = col.gameObject.GetComponent<ITeamMember>();
+            var teamMember = col.gameObject.GetComponent<ITeamMember>();
             var teamManager = col.gameObject.GetComponent<ITeamManager>();
             if (teamManager != null)
             {
@@ -159,23 +159,23 @@ namespace CrowdCity
                 }
                 return;
             }
-            if (jobber != null)
+            if (teamMember != null)
             {
                 // Team against team compares counted totals; on a tie nothing changes.
-                if (jobber.teamManager == null)
+                if (teamMember.teamManager == null)
                 {
                     if (this.teamManager != null)
                     {
-                        jobber.JoinTeam(this.teamManager);
+                        teamMember.JoinTeam(this.teamManager);
                     }
                 }
-                else if (this.teamManager == null || jobber.teamManager.teamInfo.members > this.teamManager.teamInfo.members)
+                else if (this.teamManager == null || teamMember.teamManager.teamInfo.members > this.teamManager.teamInfo.members)
                 {
-                    JoinTeam(jobber.teamManager);
+                    JoinTeam(teamMember.teamManager);
                 }
-                else if (jobber.teamManager.teamInfo.members < this.teamManager.teamInfo.members)
+                else if (teamMember.teamManager.teamInfo.members < this.teamManager.teamInfo.members)
                 {
-                    jobber.JoinTeam(this.teamManager);
+                    teamMember.JoinTeam(this.teamManager);
                 }
 
             }

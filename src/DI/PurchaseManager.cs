@@ -52,8 +52,8 @@ namespace DI
         {
             for (int i = 0; i < purchaseDatas.Count; i++)
             {
-                var newPi = Instantiate(purchaseItem, purchaseHolder);
-                newPi.CreateItem(purchaseDatas[i]);
+                var newPurchaseItem = Instantiate(purchaseItem, purchaseHolder);
+                newPurchaseItem.CreateItem(purchaseDatas[i]);
             }
         }
         void Start()
