@@ -76,25 +76,23 @@ public class BuildingRender : MonoBehaviour
     void Fetch()
     {
         DestroyComponents();
-        if (this.opaque)
+        if (opaque)
         {
-            DestroyImmediate(this.opaque.gameObject);
+            DestroyImmediate(opaque.gameObject);
         }
         if (transparent)
         {
             DestroyImmediate(transparent.gameObject);
         }
-        GameObject go = source;
         // Both copies take this object's layer so raycasts against the building layer still hit
         // them.
-        this.opaque = Instantiate(go, transform);
+        this.opaque = Instantiate(source, transform);
         this.opaque.layer = gameObject.layer;
-        this.transparent = Instantiate(go, transform);
+        this.transparent = Instantiate(source, transform);
         this.transparent.layer = gameObject.layer;
-        Transform opaque = this.opaque.transform;
         Vector3 pos = transform.position;
         this.transparent.transform.position = pos;
-        opaque.position = pos;
+        this.opaque.transform.position = pos;
         this.opaque.name = " [OPAQUE]";
         this.transparent.name = " [TRANSPARENT]";
         // Each copy needs a collider of its own, because only the active copy is present for
@@ -120,9 +118,8 @@ public class BuildingRender : MonoBehaviour
     void DestroyComponents()
     {
         var components = gameObject.GetComponents(typeof(Component));
-        foreach (var c in components)
+        foreach (var comp in components)
         {
-            var comp = (Component)c;
             // Keeps only this script and the Transform; renderers and colliders on the root would
             // otherwise stay visible over the copies.
             if (comp.GetType() != typeof(BuildingRender) && comp.GetType() != typeof(Transform))

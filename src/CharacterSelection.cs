@@ -43,13 +43,9 @@ public class CharacterSelection : MonoBehaviour
     void ShowUnityAds()
     {
         Debug.Log("Show unity");
-        System.Action result = new System.Action(() =>
-        {
-        });
         ShowOptions options = new ShowOptions();
         options.resultCallback = sr =>
         {
-            result();
         };
         Advertisement.Show("rewardedVideo", options);
     }

@@ -618,7 +618,6 @@ namespace UnityEngine.AI
         public float angularSpeed = 120;
         bool moving;
         Vector3 destination;
-        public Vector3 nextPosition { get { return transform.position; } }
         public bool SetDestination(Vector3 target)
         {
             NavMeshHit hit;

@@ -57,7 +57,7 @@ namespace CrowdCity
                     Animator.SetBool("Walking", false);
                     // Stops horizontal movement but keeps the vertical velocity so gravity still
                     // acts.
-                    Body.velocity = Vec3.@set(Vector3.zero, float.NaN, Body.velocity.y, float.NaN);
+                    Body.velocity = Vec3.set(Vector3.zero, float.NaN, Body.velocity.y, float.NaN);
                     break;
                 case State.Moving:
                     Animator.SetBool("Walking", true);
@@ -168,7 +168,6 @@ namespace CrowdCity
 
         void UpdateStateBehaviour()
         {
-            var state = this.state;
             switch (state)
             {
                 case State.Idle:
@@ -176,7 +175,7 @@ namespace CrowdCity
                 case State.Moving:
                     // Horizontal velocity is reset every frame while moving, so speed always equals
                     // moveSpeed in the facing direction; the vertical velocity is kept for gravity.
-                    Body.velocity = Vec3.@set(transform.forward * moveSpeed, float.NaN, Body.velocity.y, float.NaN);
+                    Body.velocity = Vec3.set(transform.forward * moveSpeed, float.NaN, Body.velocity.y, float.NaN);
                     break;
             }
         }

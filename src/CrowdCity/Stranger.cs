@@ -55,7 +55,6 @@ namespace CrowdCity
                 destination = AI.RandomNavmeshLocation(navMeshAgent, forward, moveRadius);
                 navMeshAgent.SetDestination(destination);
             }
-            var dir = (navMeshAgent.nextPosition - transform.position).normalized;
             // Within 1 unit counts as arrived.
             if (Vector3.Distance(transform.position, destination) < 1)
             {
